@@ -8,7 +8,6 @@
  * SunPos.
  */
 using System;
-using System.Windows.Resources;
 
 namespace AlnoVio
 {

@@ -7,13 +7,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
-using Microsoft.Phone.Navigation;
 using System.Windows.Navigation;
 using Microsoft.Phone.Shell;
-using Microsoft.Phone.Applications.Common;
 using QuavaDor;
 using AlnoVio;
 using System.Device.Location;

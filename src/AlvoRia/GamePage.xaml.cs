@@ -17,7 +17,6 @@ using Microsoft.Phone.Shell;
 using System.Device.Location;
 using Microsoft.Devices.Sensors;
 using System.Windows;
-using Microsoft.Phone.Info;
 using QuavaDor;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input.Touch;

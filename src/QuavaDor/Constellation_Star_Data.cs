@@ -7,7 +7,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Windows.Resources;
 
 namespace QuavaDor
 {
@@ -150,7 +149,7 @@ namespace QuavaDor
     /// <summary>
     /// Klasse zur Zusammenführung von Constellationen, Units (in definiert) und charts
     /// </summary>
-    class GALSARELConstellations
+    partial class GALSARELConstellations
     {
         /// <summary>
         /// Liste aller Sternbilder

@@ -2,7 +2,6 @@
  * Holds two RA/Dec points and an IntErr status. A new instance has both points at zero and the
  * status INT_SOLUTIONUNDEFINED.
  */
-using xelausercontrollibsp8;
 
 namespace QuavaDor
 {

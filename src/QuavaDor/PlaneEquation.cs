@@ -2,7 +2,6 @@
  * Stores a plane's four float coefficients, all zero at construction, so the plane is undefined
  * until they are assigned.
  */
-using xelausercontrollibsp8;
 
 namespace QuavaDor
 {
