@@ -26,13 +26,6 @@ namespace Phone
 {
     static class Program
     {
-        /// <summary>
-        /// MonoGame takes no touches on the desktop, so gestures go straight into its queue.
-        /// </summary>
-        static readonly Queue<GestureSample> gestures = (Queue<GestureSample>)typeof(TouchPanel).Assembly
-            .GetType("Microsoft.Xna.Framework.Input.Touch.TouchPanelState")
-            .GetField("GestureList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-
         static void Main()
         {
             App app = new App();
@@ -41,6 +34,9 @@ namespace Phone
             app.RootFrame.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
             Dispatcher.RunQueued();
 
+            // MonoGame takes no touches on the desktop, so gestures go straight into its queue.
+            TouchPanelState touch = TouchPanel.GetState((GameWindow)typeof(TouchPanel).GetField("PrimaryWindow", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            Queue<GestureSample> gestures = (Queue<GestureSample>)typeof(TouchPanelState).GetField("GestureList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(touch);
             GraphicsDevice device = SharedGraphicsDeviceManager.Current.GraphicsDevice;
             RenderTarget2D screen = new RenderTarget2D(device, 480, 800, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
             string line;
