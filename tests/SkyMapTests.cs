@@ -81,9 +81,108 @@ namespace AlvoRia.Tests
         {
             Phone phone = new Phone();
             phone.Run(Start, Pole, "touch tap 240 400", "frames 20", "screenshot selected.png");
-            string output = phone.Run(Start, Pole, "touch tap 240 400", "frames 20", phone.Screenshot("selected.png").WikiLink(), "frames 2", "show");
+            string output = new Phone().Run(Start, Pole, "touch tap 240 400", "frames 20", phone.Screenshot("selected.png").WikiLink(), "frames 2", "show");
 
             Assert.Contains("Browser: http://en.m.wikipedia.org/wiki?search=Alpha_Ursae_Minoris\nPage: /BrowserPage.xaml\n", output);
+        }
+
+        [Fact]
+        public void TapOnABodyTheViewIsTurnedToShowsItsNameAndWikiLink()
+        {
+            const double Deg = Math.PI / 180;
+            double mjd = Time.GetMJDNow(), T = (mjd - 51544.5) / 36525, Az, h;
+            string text;
+            double[] distance;
+            Vec3D[] planets = PlanPos.GetPlanetsCoordinates(T, true, out text, out distance);
+            string[] names = { "Sun", "Mercury", "Venus", "Earth", "Mars", "Jupiter", "Saturn", "Uranus", "Moon" };
+            Vec3D[] bodies = planets.Take(8).Append(Moon.MoonEqu(T)).Select(v => v / Vec3D.Norm(v)).ToArray();
+            Vec3D[] stars = GALSARELConstellations.AllConstellations.SelectMany(c => c.Stars).Select(s => new Vec3D(new Polar(s.rA, s.dEC))).ToArray();
+            // A body with no star or other body within 3 deg, so that the tap can only mean it.
+            int body = Enumerable.Range(0, 9).First(i => i != 3
+                && stars.Concat(bodies.Where((v, j) => j != i && j != 3)).All(v => Vec3D.Dot(v, bodies[i]) < Math.Cos(3 * Deg)));
+            Time.GetHandAzFromEqu(mjd, GALSARELMath.Ddd(48, 8, 24) * Deg, GALSARELMath.Ddd(11, 34, 48) * Deg,
+                bodies[body].GetElement(pol_index.phi), bodies[body].GetElement(pol_index.theta), out Az, out h);
+            string turn = FormattableString.Invariant($"touch drag {-Az * 1000} {h * 1000}");
+
+            Phone phone = new Phone();
+            phone.Run(Start, ManualMode, turn, "frames 4", "screenshot body.png", "touch tap 240 400", "frames 20", "screenshot selected.png");
+            string output = new Phone().Run(Start, ManualMode, turn, "frames 4", "touch tap 240 400", "frames 20", phone.Screenshot("selected.png").WikiLink(), "frames 2");
+
+            Assert.True(phone.Screenshot("body.png").Count(255, 105, 180) > 8, "the name of " + names[body]);
+            Assert.Contains("Browser: http://en.m.wikipedia.org/wiki?search=" + names[body] + "\n", output);
+        }
+
+        [Fact]
+        public void DoubleTapOpensSettingsWhoseTogglesChangeTheFlags()
+        {
+            Phone phone = new Phone();
+            string output = phone.Run(Start, "touch doubletap 240 400", "frames 2", "show", "tap ScreenLockToggle", "tap ShowHorizonToggle", "show",
+                "back", "frames 2", "screenshot sky.png", "touch doubletap 240 400", "frames 2", "show", "tap ResetToDefaultButton", "show");
+            string[] shown = output.Split("Page: ");
+
+            Assert.Contains("/Settings.xaml\n  NightModeToggle: False\n  NightModeTextBlock: Off\n  AllowAccelerometerToggle: False\n", shown[1]);
+            Assert.Contains("  ScreenLockToggle: True\n  ScreenLockTextBlock: On\n", shown[1]);
+            Assert.Contains("  ShowHorizonToggle: True\n  ShowHorizonOn: On\n", shown[1]);
+            Assert.EndsWith("Idle detection: Enabled\n", shown[1]);
+            Assert.Contains("  ScreenLockToggle: False\n  ScreenLockTextBlock: Off\n", shown[2]);
+            Assert.Contains("  ShowHorizonToggle: False\n  ShowHorizonOn: Off\n", shown[2]);
+            Assert.Equal(-1, phone.Screenshot("sky.png").HorizonRow());
+            Assert.Contains("  ShowHorizonToggle: False\n", shown[3]);
+            Assert.EndsWith("Idle detection: Disabled\n", shown[3]);
+            Assert.Contains("  ScreenLockToggle: True\n  ScreenLockTextBlock: On\n", shown[4]);
+            Assert.Contains("  ShowHorizonToggle: True\n  ShowHorizonOn: On\n", shown[4]);
+        }
+
+        [Fact]
+        public void FacebookAndTwitterButtonsOpenTheirPages()
+        {
+            Phone phone = new Phone();
+            string output = phone.Run(Start, "touch doubletap 240 400", "frames 2", "tap facebook", "show", "back", "tap twitter", "show");
+
+            Assert.Contains("Browser: http://www.facebook.com/ExampleSkyMap\nPage: /Facebook.xaml\n", output);
+            Assert.Contains("Browser: http://twitter.com/ExampleSkyMap\nPage: /Facebook.xaml\n", output);
+        }
+
+        [Fact]
+        public void LocationFixMovesTheObserverUnlessLocationIsNotAllowed()
+        {
+            Phone phone = new Phone();
+            string allowed = phone.Run(Start, Pole, "screenshot munich.png", "gps -33.9 18.4", "frames 4", "screenshot capetown.png",
+                "touch doubletap 240 400", "frames 2", "show");
+            string refused = phone.Run(Start, "touch doubletap 240 400", "frames 2", "tap AllowLocationServiceToggle", "back", Pole,
+                "screenshot before.png", "gps -33.9 18.4", "frames 4", "screenshot after.png", "touch doubletap 240 400", "frames 2", "show");
+
+            // At the pole the meridians meet; Cape Town looks at the equator's sparse grid instead.
+            Assert.True(phone.Screenshot("munich.png").Count() > phone.Screenshot("capetown.png").Count() + 3000);
+            Assert.Contains("  ShowLatitude: -33.900\n  ShowLongitude: 18.400\n  GeoStatusOn: Geo coordinates are obtained\n", allowed);
+            Assert.InRange(phone.Screenshot("after.png").Count(), phone.Screenshot("before.png").Count() * 0.95, phone.Screenshot("before.png").Count() * 1.05);
+            Assert.Contains("  ShowLatitude: \n  ShowLongitude: \n  GeoStatusOn: Geo coordinates are not obtained\n", refused);
+        }
+
+        [Fact]
+        public void SettingsSavedAtClosingAndDeactivatedAreReadAgain()
+        {
+            Phone phone = new Phone();
+            phone.Run(Start, "touch doubletap 240 400", "frames 2", "tap NightModeToggle");
+            string output = phone.Run(Start, "touch doubletap 240 400", "frames 2", "show",
+                "tap NightModeToggle", "deactivate", "tap NightModeToggle", "activate", "back", "frames 2", "touch doubletap 240 400", "frames 2", "show");
+            string[] shown = output.Split("Page: ");
+
+            Assert.Contains("  NightModeToggle: True\n", shown[1]);
+            Assert.Contains("  NightModeToggle: False\n", shown[2]);
+        }
+
+        [Fact]
+        public void FifthStartOfTheTrialAsksToBuyCancelLeavesManualSteering()
+        {
+            Phone phone = new Phone();
+            string output = phone.Run(Phone.Repeat(Start + "\nback", 4), Start, "answer 1", "touch drag 0 100", "motion 0 -95 0", "frames 2",
+                "screenshot trial.png", "back", Start, "answer 0");
+
+            Assert.Contains("MessageBox: Trial version is expired: Click OK to buy the full version.", output);
+            Assert.Equal(2, output.Split("Trial version is expired").Length - 1);
+            Assert.InRange(phone.Screenshot("trial.png").HorizonRow(), 573, 577);
+            Assert.EndsWith("Marketplace: opened\n", output);
         }
     }
 }
