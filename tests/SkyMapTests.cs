@@ -155,7 +155,8 @@ namespace AlvoRia.Tests
             // At the pole the meridians meet; Cape Town looks at the equator's sparse grid instead.
             Assert.True(phone.Screenshot("munich.png").Count() > phone.Screenshot("capetown.png").Count() + 3000);
             Assert.Contains("  ShowLatitude: -33.900\n  ShowLongitude: 18.400\n  GeoStatusOn: Geo coordinates are obtained\n", allowed);
-            Assert.InRange(phone.Screenshot("after.png").Count(), phone.Screenshot("before.png").Count() * 0.95, phone.Screenshot("before.png").Count() * 1.05);
+            int before = phone.Screenshot("before.png").Count();
+            Assert.InRange(phone.Screenshot("after.png").Count(), before * 0.95, before * 1.05);
             Assert.Contains("  ShowLatitude: \n  ShowLongitude: \n  GeoStatusOn: Geo coordinates are not obtained\n", refused);
         }
 

@@ -23,7 +23,7 @@ namespace AlnoVio
         public void Term(int I, int i, int iT, double dlc, double dls, double drc, double drs, double dbc, double dbs)
         {
             double u = I * m_M + i * m_m;
-            double c = Math.Pow(m_T, iT) * Math.Cos(u), s = Math.Pow(m_T, iT) * Math.Sin(u);
+            double f = Math.Pow(m_T, iT), c = f * Math.Cos(u), s = f * Math.Sin(u);
             m_dl += dlc * c + dls * s;
             m_dr += drc * c + drs * s;
             m_db += dbc * c + dbs * s;

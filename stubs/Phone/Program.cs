@@ -113,9 +113,8 @@ namespace Phone
             switch (a[1])
             {
                 case "tap":
-                    return new GestureSample(GestureType.Tap, TimeSpan.Zero, new Vector2(Number(a[2]), Number(a[3])), Vector2.Zero, Vector2.Zero, Vector2.Zero);
                 case "doubletap":
-                    return new GestureSample(GestureType.DoubleTap, TimeSpan.Zero, new Vector2(Number(a[2]), Number(a[3])), Vector2.Zero, Vector2.Zero, Vector2.Zero);
+                    return new GestureSample(a[1] == "tap" ? GestureType.Tap : GestureType.DoubleTap, TimeSpan.Zero, new Vector2(Number(a[2]), Number(a[3])), Vector2.Zero, Vector2.Zero, Vector2.Zero);
                 case "drag":
                     return new GestureSample(GestureType.FreeDrag, TimeSpan.Zero, centre, Vector2.Zero, new Vector2(Number(a[2]), Number(a[3])), Vector2.Zero);
                 default:
