@@ -101,6 +101,8 @@ namespace AlvoRia.Tests
         public void AnglesPrintInTheirFormats()
         {
             Assert.Equal("10, 15", new Angle(10.2583, AngleFormat.DMM).ToString());
+            Assert.Equal("-10, 15", new Angle(-10.2583, AngleFormat.DMM).ToString());
+            Assert.Equal("-23, 1, 30", new Angle(-23.025, AngleFormat.DMMSS).ToString());
             Assert.Equal("12h 30m 0.0s", new Angle(12.5, AngleFormat.HMMSSs).ToString());
             Assert.Equal("-1h 30m 36.0s", new Angle(-1.51, AngleFormat.HMMSSs).ToString());
             Assert.Equal("-23°1'30.0''", new Angle(-23.025, AngleFormat.DMMSSs).ToString());

@@ -43,6 +43,9 @@ namespace AlvoRia.Tests
         {
             Assert.Equal("Beta_Orionis", GALSARELWebFilter.GetWebPage("Orion", "b"));
             Assert.Equal("Alpha1_Centauri", GALSARELWebFilter.GetWebPage("Centaurus", "a1"));
+            Assert.Equal("Alpha_Canum_Venaticorum", GALSARELWebFilter.GetWebPage("Canes Venatici", "a"));
+            Assert.Equal("Alpha_Chamaeleontis", GALSARELWebFilter.GetWebPage("Chamaeleon", "a"));
+            Assert.Equal("Alpha_Piscis_Austrini", GALSARELWebFilter.GetWebPage("Piscis Austrinus", "a"));
             Assert.Equal("Star name not found_Lyrae", GALSARELWebFilter.GetWebPage("Lyra", "f"));
             Assert.Equal("Alpha_Not found: Lyre", GALSARELWebFilter.GetWebPage("Lyre", "a"));
             Assert.Equal("", GALSARELWebFilter.GetWebPage("", ""));

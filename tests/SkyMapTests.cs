@@ -47,10 +47,13 @@ namespace AlvoRia.Tests
         public void MotionReadingTurnsTheView()
         {
             Phone phone = new Phone();
-            phone.Run(Start, "motion 0 -95 0", "frames 2", "screenshot up.png");
+            phone.Run(Start, "motion 0 -95 0", "frames 2", "screenshot up.png",
+                "touch doubletap 240 400", "frames 2", "motion 0 -90 0", "frames 2", "back", "frames 2", "screenshot back.png");
 
             // Five degrees up, the horizon lies F tan 5 deg below the centre, F = 466.5 / tan 15 deg.
             Assert.InRange(phone.Screenshot("up.png").HorizonRow(), 550, 554);
+            // A reading while Settings is shown doesn't reach the sky map.
+            Assert.InRange(phone.Screenshot("back.png").HorizonRow(), 550, 554);
         }
 
         [Fact]
@@ -90,26 +93,39 @@ namespace AlvoRia.Tests
         public void TapOnABodyTheViewIsTurnedToShowsItsNameAndWikiLink()
         {
             const double Deg = Math.PI / 180;
-            double mjd = Time.GetMJDNow(), T = (mjd - 51544.5) / 36525, Az, h;
+            double mjd = Time.GetMJDNow(), T = (mjd - 51544.5) / 36525;
             string text;
             double[] distance;
             Vec3D[] planets = PlanPos.GetPlanetsCoordinates(T, true, out text, out distance);
-            string[] names = { "Sun", "Mercury", "Venus", "Earth", "Mars", "Jupiter", "Saturn", "Uranus", "Moon" };
-            Vec3D[] bodies = planets.Take(8).Append(Moon.MoonEqu(T)).Select(v => v / Vec3D.Norm(v)).ToArray();
-            Vec3D[] stars = GALSARELConstellations.AllConstellations.SelectMany(c => c.Stars).Select(s => new Vec3D(new Polar(s.rA, s.dEC))).ToArray();
+            string[] names = { "Sun", "Mercury", "Venus", "Earth", "Mars", "Jupiter", "Saturn", "Uranus", "Neptune", "Pluto", "Moon" };
+            Vec3D[] bodies = planets.Append(Moon.MoonEqu(T)).Select(v => v / Vec3D.Norm(v)).ToArray();
+            Mat3D PN = PrecNut.NutMatrix(T) * PrecNut.PrecMatrix_Equ(0, T);
+            Vec3D[] stars = GALSARELConstellations.AllConstellations.SelectMany(c => c.Stars).Select(s => PN * new Vec3D(new Polar(s.rA, s.dEC))).ToArray();
+            Func<Vec3D, Vec3D, double> angle = (a, b) => Math.Acos(Vec3D.Dot(a, b) / Vec3D.Norm(a) / Vec3D.Norm(b));
+            Func<int, Vec3D> nearestStar = i => stars.OrderBy(s => angle(s, bodies[i])).First();
+            Func<int, double, bool> alone = (i, radius) => i != 3 && bodies.Where((v, j) => j != i && j != 3).All(v => angle(v, bodies[i]) > radius);
             // A body with no star or other body within 3 deg, so that the tap can only mean it.
-            int body = Enumerable.Range(0, 9).First(i => i != 3
-                && stars.Concat(bodies.Where((v, j) => j != i && j != 3)).All(v => Vec3D.Dot(v, bodies[i]) < Math.Cos(3 * Deg)));
-            Time.GetHandAzFromEqu(mjd, GALSARELMath.Ddd(48, 8, 24) * Deg, GALSARELMath.Ddd(11, 34, 48) * Deg,
-                bodies[body].GetElement(pol_index.phi), bodies[body].GetElement(pol_index.theta), out Az, out h);
-            string turn = FormattableString.Invariant($"touch drag {-Az * 1000} {h * 1000}");
+            int body = Enumerable.Range(0, bodies.Length).First(i => alone(i, 3 * Deg) && angle(nearestStar(i), bodies[i]) > 3 * Deg);
+            // A body whose nearest star lies 1.5 to 6 deg away: in the widest view a tap 0.4 of the way
+            // to that star has both within reach, and the body is the nearer.
+            int near = Enumerable.Range(0, bodies.Length).First(i => alone(i, 12 * Deg) && angle(nearestStar(i), bodies[i]) > 1.5 * Deg && angle(nearestStar(i), bodies[i]) < 6 * Deg);
 
-            Phone phone = new Phone();
-            phone.Run(Start, ManualMode, turn, "frames 4", "screenshot body.png", "touch tap 240 400", "frames 20", "screenshot selected.png");
-            string output = new Phone().Run(Start, ManualMode, turn, "frames 4", "touch tap 240 400", "frames 20", phone.Screenshot("selected.png").WikiLink(), "frames 2");
+            string Select(Vec3D direction, string zoom)
+            {
+                double Az, h;
+                // The sky map draws the sky of 66 s later (GMST_delta), so the view is turned for then.
+                Time.GetHandAzFromEqu(mjd + 66 / 86400.0, GALSARELMath.Ddd(48, 8, 24) * Deg, GALSARELMath.Ddd(11, 34, 48) * Deg,
+                    direction.GetElement(pol_index.phi), direction.GetElement(pol_index.theta), out Az, out h);
+                string[] turn = { Start, ManualMode, zoom, FormattableString.Invariant($"touch drag {-Az * 1000} {h * 1000}"), "frames 4", "screenshot body.png", "touch tap 240 400", "frames 20" };
+                Phone phone = new Phone();
+                phone.Run(turn.Append("screenshot selected.png").ToArray());
+                Assert.True(phone.Screenshot("body.png").Count(255, 105, 180) > 8, "a body's name");
+                return new Phone().Run(turn.Append(phone.Screenshot("selected.png").WikiLink()).Append("frames 2").ToArray());
+            }
 
-            Assert.True(phone.Screenshot("body.png").Count(255, 105, 180) > 8, "the name of " + names[body]);
-            Assert.Contains("Browser: http://en.m.wikipedia.org/wiki?search=" + names[body] + "\n", output);
+            Assert.Contains("Browser: http://en.m.wikipedia.org/wiki?search=" + names[body] + "\n", Select(bodies[body], "frames 1"));
+            Assert.Contains("Browser: http://en.m.wikipedia.org/wiki?search=" + names[near] + "\n",
+                Select(0.6 * bodies[near] + 0.4 * nearestStar(near), Phone.Repeat("touch pinch in", 70)));
         }
 
         [Fact]

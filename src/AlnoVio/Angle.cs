@@ -41,23 +41,23 @@ namespace AlnoVio
                     // Prints the raw stored value, keeping its sign.
                     return string.Format("{0}", m_angle);
                 case AngleFormat.DMM:
-                    // Rounds to the nearest minute and drops the sign. For 10.2583, 60*10.2583 =
+                    // Rounds to the nearest minute and keeps the sign. For 10.2583, 60*10.2583 =
                     // 615.498, and adding 0.5 floors to 615, so DMS receives 10.25 + 0.00001,
-                    // printed as "10, 15".
+                    // printed as "10, 15", and -10.2583 as "-10, 15".
                     dd = System.Math.Floor(60.0d * System.Math.Abs(m_angle) + 0.5d) / 60.0d + 0.00001d;
                     GALSARELMath.DMS(dd, out ih, out im, out dm);
-                    return string.Format("{0}, {1}", ih, im);
+                    return string.Format("{0}{1}, {2}", m_angle < 0d ? "-" : "", ih, im);
                 case AngleFormat.DMMm:
                     fac = 60.0d * System.Math.Pow(10.0d, precision);
                     // fac is 6,000,000, and the added 0.1/fac lifts the value by a tenth of one
                     // rounding step. The printed minutes include the fraction dm/60.
                     dd = System.Math.Floor(fac * System.Math.Abs(m_angle) + 0.5d) / fac + 0.1d / fac;
                     GALSARELMath.DMS(dd, out ih, out im, out dm);
-                    return string.Format("{0}, {1}", ih, im + dm / 60.0d);
+                    return string.Format("{0}{1}, {2}", m_angle < 0d ? "-" : "", ih, im + dm / 60.0d);
                 case AngleFormat.DMMSS:
                     dd = System.Math.Floor(3600.0d * System.Math.Abs(m_angle) + 0.5d) / 3600.0d + 0.00001d;
                     GALSARELMath.DMS(dd, out ih, out im, out dm);
-                    return string.Format("{0}, {1}, {2}", ih, im, (int)dm);
+                    return string.Format("{0}{1}, {2}, {3}", m_angle < 0d ? "-" : "", ih, im, (int)dm);
                 case AngleFormat.HMMSSs:
                     fac = 3600.0d * System.Math.Pow(10.0d, precision);
                     dd = System.Math.Floor(fac * System.Math.Abs(m_angle) + 0.5d) / fac + 0.1d / fac;

@@ -32,7 +32,7 @@ namespace AlvoRia
             else if (instring.Equals("Caelum")) Ret = "Caeli";
             else if (instring.Equals("Camelopardalis")) Ret = "Camelopardalis";
             else if (instring.Equals("Cancer")) Ret = "Cancri";
-            else if (instring.Equals("Canes Venatici")) Ret = "Canun_Venaticorum";
+            else if (instring.Equals("Canes Venatici")) Ret = "Canum_Venaticorum";
             else if (instring.Equals("Canis Major")) Ret = "Canis_Majoris";
             else if (instring.Equals("Canis Minor")) Ret = "Canis_Minoris";
             else if (instring.Equals("Capricornus")) Ret = "Capricorni";
@@ -41,7 +41,7 @@ namespace AlvoRia
             else if (instring.Equals("Centaurus")) Ret = "Centauri";
             else if (instring.Equals("Cepheus")) Ret = "Cephei";
             else if (instring.Equals("Cetus")) Ret = "Ceti";
-            else if (instring.Equals("Chamaeleon")) Ret = "Chamaleontis";
+            else if (instring.Equals("Chamaeleon")) Ret = "Chamaeleontis";
             else if (instring.Equals("Circinus")) Ret = "Circini";
             else if (instring.Equals("Columba")) Ret = "Columbae";
             else if (instring.Equals("Coma Berenices")) Ret = "Comae_Berenices";
@@ -86,7 +86,7 @@ namespace AlvoRia
             else if (instring.Equals("Phoenix")) Ret = "Phoenicis";
             else if (instring.Equals("Pictor")) Ret = "Pictoris";
             else if (instring.Equals("Pisces")) Ret = "Piscium";
-            else if (instring.Equals("Pisces Austrinus")) Ret = "Pisces_Austrini";
+            else if (instring.Equals("Piscis Austrinus")) Ret = "Piscis_Austrini";
             else if (instring.Equals("Puppis")) Ret = "Puppis";
             else if (instring.Equals("Pyxis")) Ret = "Pyxidis";
             else if (instring.Equals("Reticulum")) Ret = "Reticuli";

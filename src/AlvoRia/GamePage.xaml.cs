@@ -290,6 +290,13 @@ namespace AlvoRia
             // Stopping the timer before sharing mode is turned off keeps any further Update or
             // Draw from using the device after it is handed back.
             timer.Stop();
+            // The sensor and the location watcher run only while the page is shown; OnNavigatedTo
+            // starts the sensor again and a new watcher.
+            if (this.motion != null)
+            {
+                this.motion.Stop();
+            }
+            geoWatcher.Stop();
             GraphicsDeviceExtensions.SetSharingMode(SharedGraphicsDeviceManager.Current.GraphicsDevice, false);
             base.OnNavigatedFrom(e);
             bodies = null;

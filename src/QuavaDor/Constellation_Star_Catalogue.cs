@@ -929,7 +929,7 @@ namespace QuavaDor
                 },
                 new List<int> { 0, 1, 2, 0, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 17 },
                 new List<int> { 1, 2, 0, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 14, 21 }),
-                new Constellation("Pisces Austrinus", new List<Star>
+                new Constellation("Piscis Austrinus", new List<Star>
                 {
                     new Star(true, 111954, "", "e", 22, 40, 39.3f, -27, 2, 37, 0, 0, 0, 4.18f, "B"),
                     new Star(true, 113368, "Fomalhaut", "a", 22, 57, 39, -29, 37, 19.9f, 0, 0, 0, 1.17f, "A"),

@@ -542,7 +542,7 @@ namespace QuavaDor
                 if (IfPlanet)
                     NewlySelectedObject = false;
             }
-            else
+            else if (IfPlanet)
             {
                 NewlySelectedObject = false;
                 min_distance = 1e+25;
@@ -661,7 +661,7 @@ namespace QuavaDor
         private void ExtractDrawablePlanetsSunAndMoon()
         {
             DrawablePlanetsSunAndMoonList.Clear();
-            for (int p = 0; p < 8; p++)
+            for (int p = 0; p < PlanetsAndSunCoordinates.Length; p++)
             {
                 Vec3D current_coordinates = PlanetsAndSunCoordinates[p];
                 

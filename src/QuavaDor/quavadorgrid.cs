@@ -428,7 +428,7 @@ namespace QuavaDor
                     if (discr1 >= 0)
                     {
                         ZCoord1 = Math.Sqrt(discr1);
-                        ZCoord2 = -YCoord1;
+                        ZCoord2 = -ZCoord1;
                         intp.intersectionError = IntErr.INT_OK;
                     }
                     else

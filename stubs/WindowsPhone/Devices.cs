@@ -55,6 +55,11 @@ namespace System.Device.Location
             started.Add(this);
         }
 
+        public void Stop()
+        {
+            started.Remove(this);
+        }
+
         /// <summary>
         /// A location fix of the phone, in degrees.
         /// </summary>
@@ -101,6 +106,11 @@ namespace Microsoft.Devices.Sensors
             {
                 started.Add(this);
             }
+        }
+
+        public void Stop()
+        {
+            started.Remove(this);
         }
 
         /// <summary>
