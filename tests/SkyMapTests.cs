@@ -102,13 +102,14 @@ namespace AlvoRia.Tests
             Mat3D PN = PrecNut.NutMatrix(T) * PrecNut.PrecMatrix_Equ(0, T);
             Vec3D[] stars = GALSARELConstellations.AllConstellations.SelectMany(c => c.Stars).Select(s => PN * new Vec3D(new Polar(s.rA, s.dEC))).ToArray();
             Func<Vec3D, Vec3D, double> angle = (a, b) => Math.Acos(Vec3D.Dot(a, b) / Vec3D.Norm(a) / Vec3D.Norm(b));
-            Func<int, Vec3D> nearestStar = i => stars.OrderBy(s => angle(s, bodies[i])).First();
+            Vec3D[] nearestStar = bodies.Select(b => stars.OrderBy(s => angle(s, b)).First()).ToArray();
+            double[] starGap = bodies.Select((b, i) => angle(nearestStar[i], b)).ToArray();
             Func<int, double, bool> alone = (i, radius) => i != 3 && bodies.Where((v, j) => j != i && j != 3).All(v => angle(v, bodies[i]) > radius);
             // A body with no star or other body within 3 deg, so that the tap can only mean it.
-            int body = Enumerable.Range(0, bodies.Length).First(i => alone(i, 3 * Deg) && angle(nearestStar(i), bodies[i]) > 3 * Deg);
+            int body = Enumerable.Range(0, bodies.Length).First(i => alone(i, 3 * Deg) && starGap[i] > 3 * Deg);
             // A body whose nearest star lies 1.5 to 6 deg away: in the widest view a tap 0.4 of the way
             // to that star has both within reach, and the body is the nearer.
-            int near = Enumerable.Range(0, bodies.Length).First(i => alone(i, 12 * Deg) && angle(nearestStar(i), bodies[i]) > 1.5 * Deg && angle(nearestStar(i), bodies[i]) < 6 * Deg);
+            int near = Enumerable.Range(0, bodies.Length).First(i => alone(i, 12 * Deg) && starGap[i] > 1.5 * Deg && starGap[i] < 6 * Deg);
 
             string Select(Vec3D direction, string zoom)
             {
@@ -125,7 +126,7 @@ namespace AlvoRia.Tests
 
             Assert.Contains("Browser: http://en.m.wikipedia.org/wiki?search=" + names[body] + "\n", Select(bodies[body], "frames 1"));
             Assert.Contains("Browser: http://en.m.wikipedia.org/wiki?search=" + names[near] + "\n",
-                Select(0.6 * bodies[near] + 0.4 * nearestStar(near), Phone.Repeat("touch pinch in", 70)));
+                Select(0.6 * bodies[near] + 0.4 * nearestStar[near], Phone.Repeat("touch pinch in", 70)));
         }
 
         [Fact]
