@@ -62,7 +62,6 @@ namespace AlnoVio
                     fac = 3600.0d * System.Math.Pow(10.0d, precision);
                     dd = System.Math.Floor(fac * System.Math.Abs(m_angle) + 0.5d) / fac + 0.1d / fac;
                     GALSARELMath.DMS(dd, out ih, out im, out dm);
-                    GALSARELMath.DMS(dd, out ih, out im, out dm);
                     //Negative RA logic error
                     if (m_angle < 0d)
                         return string.Format("-{0:F0}h {1:F0}m {2:F1}s", ih, im, dm);
@@ -73,7 +72,6 @@ namespace AlnoVio
                 default:
                     fac = 3600.0d * System.Math.Pow(10.0d, precision);
                     dd = System.Math.Floor(fac * System.Math.Abs(m_angle) + 0.5d) / fac + 0.1d / fac;
-                    GALSARELMath.DMS(dd, out ih, out im, out dm);
                     GALSARELMath.DMS(dd, out ih, out im, out dm);
                     if (m_angle < 0d)
                         return string.Format("-{0:F0}°{1:F0}'{2:F1}''", ih, im, dm);

@@ -23,7 +23,7 @@ namespace AlnoVio
         {
             phi = Az;
             theta = Elev;
-            r = (double)1.0;
+            r = 1.0;
 
         }
     }

@@ -107,14 +107,14 @@ namespace AlvoRia
             timer.Draw += OnDraw;
             
             // Default location
-            Latitude = (float)(GALSARELMath.Ddd(48, 8, 24.00) * ((double)Math.PI / 180));
+            Latitude = (float)(GALSARELMath.Ddd(48, 8, 24.00) * (Math.PI / 180));
             // Default observer position, converted to radians with π/180 so it matches location
             // updates, which are converted the same way.
-            Longitude = (float)(GALSARELMath.Ddd(11, 34, 48.00) * ((double)Math.PI / 180));
+            Longitude = (float)(GALSARELMath.Ddd(11, 34, 48.00) * (Math.PI / 180));
             // Start looking along azimuth 0 at height 0, with a view angle of π/12 (15°), the
             // lower end of the pinch range.
-            Az = (float)(GALSARELMath.Ddd(0,0,0.0) * ((double)Math.PI / 180));
-            h = (float)(GALSARELMath.Ddd(0,0,0.0) * ((double)Math.PI / 180));
+            Az = (float)(GALSARELMath.Ddd(0,0,0.0) * (Math.PI / 180));
+            h = (float)(GALSARELMath.Ddd(0,0,0.0) * (Math.PI / 180));
             ViewAngle = (float)(Math.PI / 12);
             
             // Setting gestures. Gestures.
@@ -460,8 +460,7 @@ namespace AlvoRia
                                 Vector2 wr = (Vector2)appService.State["WebRectangle"];
                                 if (s.Length > 0)
                                 {
-                                    Vector2 mytap = gesture.Position;
-                                    Vector2 result = mytap - wr;
+                                    Vector2 result = gesture.Position - wr;
                                     if (result.Length() < 50)
                                     {
                                         NavigationService.Navigate(new Uri("/BrowserPage.xaml", UriKind.RelativeOrAbsolute));
@@ -567,7 +566,6 @@ namespace AlvoRia
 
         private void DrawValuesOfLocationService()
         {
-            Vector2 textSize = Font1.MeasureString(textlocation);
             Vector2 textPosition = new Vector2(0, 200);
             spriteBatch.DrawString(Font1, textlocation, textPosition, Color.White);
         }
@@ -581,8 +579,7 @@ namespace AlvoRia
         {
             double k = (MustValue1 - MustValue2) / (DetValue1 - DetValue2);
             double d = (DetValue1 * MustValue2 - DetValue2 * MustValue1) / (DetValue1 - DetValue2);
-            double Y = k * X + d;
-            return Y;
+            return k * X + d;
         }
         
     }

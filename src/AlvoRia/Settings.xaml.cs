@@ -61,7 +61,7 @@ namespace AlvoRia
             Petzold.Phone.Silverlight.TapSlideToggle toggle =
                 sender as Petzold.Phone.Silverlight.TapSlideToggle;
            NightModeTextBlock.Text = toggle.IsChecked ? "On" : "Off";
-           (Application.Current as App).bNightMode = (bool)toggle.IsChecked;
+           (Application.Current as App).bNightMode = toggle.IsChecked;
         }
 
         /// <summary>
@@ -73,14 +73,14 @@ namespace AlvoRia
             Petzold.Phone.Silverlight.TapSlideToggle toggle =
                 sender as Petzold.Phone.Silverlight.TapSlideToggle;
             AllowAccelerometerTextBlock.Text = toggle.IsChecked ? "On" : "Off";
-            (Application.Current as App).bManualMode = (bool)toggle.IsChecked;
+            (Application.Current as App).bManualMode = toggle.IsChecked;
         }
         private void OnScreenLock(object sender, RoutedEventArgs args)
         {
             Petzold.Phone.Silverlight.TapSlideToggle toggle =
                 sender as Petzold.Phone.Silverlight.TapSlideToggle;
             ScreenLockTextBlock .Text = toggle.IsChecked ? "On" : "Off";
-            (Application.Current as App).bScreenLock = (bool)toggle.IsChecked;
+            (Application.Current as App).bScreenLock = toggle.IsChecked;
 
             // Disabling user idle detection stops the phone from locking while the page stays
             // unused; turning the toggle off restores normal idle locking.
@@ -102,14 +102,14 @@ namespace AlvoRia
             Petzold.Phone.Silverlight.TapSlideToggle toggle =
                 sender as Petzold.Phone.Silverlight.TapSlideToggle;
             ShowConstellationTextOn.Text = toggle.IsChecked ? "On" : "Off";
-           (Application.Current as App).bShowConstellLines = (bool)toggle.IsChecked;
+           (Application.Current as App).bShowConstellLines = toggle.IsChecked;
         }
         private void OnShowContellellationNames(object sender, RoutedEventArgs args)
         {
             Petzold.Phone.Silverlight.TapSlideToggle toggle =
                 sender as Petzold.Phone.Silverlight.TapSlideToggle;
             ConstellationNamesOn.Text = toggle.IsChecked ? "On" : "Off";
-            (Application.Current as App).bShowConstellNames = (bool)toggle.IsChecked;
+            (Application.Current as App).bShowConstellNames = toggle.IsChecked;
         }
 
         private void OnShowStars(object sender, RoutedEventArgs args)
@@ -117,7 +117,7 @@ namespace AlvoRia
             Petzold.Phone.Silverlight.TapSlideToggle toggle =
                 sender as Petzold.Phone.Silverlight.TapSlideToggle;
             ShowStarsTextOn.Text = toggle.IsChecked ? "On" : "Off";
-            (Application.Current as App).bShowStars = (bool)toggle.IsChecked;
+            (Application.Current as App).bShowStars = toggle.IsChecked;
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace AlvoRia
             Petzold.Phone.Silverlight.TapSlideToggle toggle =
                 sender as Petzold.Phone.Silverlight.TapSlideToggle;
             ShowPlanetsSunAndMoonOn.Text = toggle.IsChecked ? "On" : "Off";
-            (Application.Current as App).bShowPlanetsSunMoon= (bool)toggle.IsChecked;
+            (Application.Current as App).bShowPlanetsSunMoon= toggle.IsChecked;
         }
 
         private void OnShowEquatorialGrid(object sender, RoutedEventArgs args)
@@ -136,14 +136,14 @@ namespace AlvoRia
             Petzold.Phone.Silverlight.TapSlideToggle toggle =
                 sender as Petzold.Phone.Silverlight.TapSlideToggle;
             ShowGridOn.Text = toggle.IsChecked ? "On" : "Off";
-            (Application.Current as App).bShowGrid = (bool)toggle.IsChecked;
+            (Application.Current as App).bShowGrid = toggle.IsChecked;
         }
         private void OnShowHorizon(object sender, RoutedEventArgs args)
         {
             Petzold.Phone.Silverlight.TapSlideToggle toggle =
                 sender as Petzold.Phone.Silverlight.TapSlideToggle;
             ShowHorizonOn.Text = toggle.IsChecked ? "On" : "Off";
-            (Application.Current as App).bShowHorizonLine = (bool)toggle.IsChecked;
+            (Application.Current as App).bShowHorizonLine = toggle.IsChecked;
         }
 
         private void OnAllowLocationService(object sender, RoutedEventArgs args)
@@ -151,7 +151,7 @@ namespace AlvoRia
             Petzold.Phone.Silverlight.TapSlideToggle toggle =
                 sender as Petzold.Phone.Silverlight.TapSlideToggle;
             AllowLocationServiceOn.Text = toggle.IsChecked ? "On" : "Off";
-            (Application.Current as App).bAllowLocationService = (bool)toggle.IsChecked;
+            (Application.Current as App).bAllowLocationService = toggle.IsChecked;
         }
 
         /// <summary>

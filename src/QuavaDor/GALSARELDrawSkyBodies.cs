@@ -200,7 +200,6 @@ namespace QuavaDor
              T_MJD = (T - 51544.5) / 36525;
              SetEpoch(T_MJD);
              SetCatEquinox(0);
-             SetCatEquinox(0);
         //Calculate constellations
              CalculateConstellationsBorders();
         //Planets and sun coordinates
@@ -243,7 +242,6 @@ namespace QuavaDor
                 T_MJD = (T - 51544.5) / 36525;
                 SetEpoch(T_MJD);
                 SetCatEquinox(0);
-                SetCatEquinox(0);
 
                 PlanetsAndSunCoordinates = PlanPos.GetPlanetsCoordinates(T_MJD, true, out output, out PlanetDistance);
                 MoonCoordinates = Moon.MoonEqu(T_MJD);
@@ -284,8 +282,6 @@ namespace QuavaDor
                         texture = VenusTexture;
                     else if (DrawablePlanetsSunAndMoonList[p].Name == "Mars")
                         texture = MarsTexture;
-                    else if (DrawablePlanetsSunAndMoonList[p].Name == "Jupiter")
-                        texture = JupiterTexture;
                     else if (DrawablePlanetsSunAndMoonList[p].Name == "Jupiter")
                         texture = JupiterTexture;
                     else if (DrawablePlanetsSunAndMoonList[p].Name == "Saturn")
@@ -555,16 +551,14 @@ namespace QuavaDor
         {
             return new Vector2()
             {
-                X = invalue.X + (float)Xcenter ,
-                Y = invalue.Y + (float)Ycenter                
+                X = invalue.X + Xcenter ,
+                Y = invalue.Y + Ycenter                
             };
         }
 
         public Vec3D Apparent(double RA_Cat, double Dec_Cat, double mu_RA, double mu_Dec)
         {
-            double RA_Cat_lat = RA_Cat;
-            double Dec_Cat_lat = Dec_Cat;
-            Vec3D star_coordinates = PN * new Vec3D(new Polar(RA_Cat_lat, Dec_Cat_lat));
+            Vec3D star_coordinates = PN * new Vec3D(new Polar(RA_Cat, Dec_Cat));
             star_coordinates += v_Earth;
             star_coordinates /= Vec3D.Norm(star_coordinates);
             return star_coordinates;

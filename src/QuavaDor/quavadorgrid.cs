@@ -115,7 +115,7 @@ namespace QuavaDor
             double RA, Dec;
             AlnoVio.Time.GetRAandDecFromHor(T, Latitude, Longitude, Azimuth0, Height0, out RA, out Dec);
 
-            e0 = new Vec3D(new Polar(RA, Dec + 9.999999747378752E-06));
+            e0 = new Vec3D(new Polar(RA, Dec + 0.00001f));
             RA0 = e0.GetElement(pol_index.phi);
             Dec0 = e0.GetElement(pol_index.theta);
             CosHeight0 = Math.Cos(Height0);
@@ -125,7 +125,7 @@ namespace QuavaDor
             // Рассчитываем T_GMST.
             double c;
             {
-                c = (double)66;
+                c = 66;
                 // Выделяем GMST и переходим к this
                 T_GMST = GALSARELTime.GMST(T + c / 86400);
             }
@@ -310,7 +310,7 @@ namespace QuavaDor
         {
             startInternal = new Vector2();
             // Углы часовой пояс а
-            double StartTheta, StartFi; ;
+            double StartTheta, StartFi;
             // Вычисляем вспомогательные координаты 
             double StartX, StartY;
             double StartPhi = T_GMST + Longitude - startPolar.X;
@@ -348,7 +348,7 @@ namespace QuavaDor
         /// </summary>
         public Vector2  InternalIntoPhone(Vector2 invalue)
         {
-            return new Vector2() { X = invalue.X + (float)Xcenter, Y = invalue.Y + (float)Ycenter };
+            return new Vector2() { X = invalue.X + Xcenter, Y = invalue.Y + Ycenter };
         }
 
         /// <summary>
@@ -480,8 +480,8 @@ namespace QuavaDor
             float A1;
             PlaneEquation peq = new PlaneEquation();
             Vec3D PlaneCenter = new Vec3D(e0.GetElement(index.x), e0.GetElement(index.y), e0.GetElement(index.z));
-            A1 = R - (float)Math.Sqrt(R * R * (2 * (1 - Math.Cos((double)alfaView)) -
-                0.5 * (1 - Math.Cos((double)(2.0f * alfaView)))));
+            A1 = R - (float)Math.Sqrt(R * R * (2 * (1 - Math.Cos(alfaView)) -
+                0.5 * (1 - Math.Cos(2.0f * alfaView))));
             PlaneCenter *= A1;
             double a, b, c;
             a = PlaneCenter.GetElement(index.x);
