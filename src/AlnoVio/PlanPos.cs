@@ -14,7 +14,7 @@ namespace AlnoVio
         public static AlnoVio.Vec3D[] // [i] Vectors of planets (index 0 is for the Sun)
                     GetPlanetsCoordinates(
                         double T_MJD, // [i] Modified Julian day
-                        bool apparanet, // [i] apparent
+                        bool apparent, // [i] apparent
                         out string outvalue,
                         out double[] Distance
                     )
@@ -23,7 +23,7 @@ namespace AlnoVio
             AlnoVio.Vec3D vPlanVec;
             int i;
             int end;
-            double diskadd, Difference;
+            double geoDistance, Difference;
             AlnoVio.Vec3D posUdlg, posGeo;
             AlnoVio.Vec3D pos;
             //variables for GeoDist
@@ -45,11 +45,11 @@ namespace AlnoVio
                 posGeo = AlnoVio.Planets.PertPosition(eP, T_MJD); // planet in Klassischen koordinaten
                 pos = posGeo + posUdlg;
 
-                diskadd = AlnoVio.Vec3D.Norm(ref pos);
+                geoDistance = AlnoVio.Vec3D.Norm(ref pos);
 
                 // Difference is proportional to distance: a distance of 1.7314 gives 0.01, which
                 // scales the velocity difference subtracted next.
-                Difference = diskadd / 173.14d;
+                Difference = geoDistance / 173.14d;
 
                 pos -= Difference * (AlnoVio.Planets.KepVelocity(eP, T_MJD) - AlnoVio.Planets.KepVelocity(PlanetType.Earth, T_MJD));
                 // The matrices apply right to left, so pos is first turned from ecliptic to
@@ -57,15 +57,15 @@ namespace AlnoVio
                 vPlanVec = AlnoVio.PrecNut.NutMatrix(T_MJD) * AlnoVio.Spheric.Ecl2EquMatrix(T_MJD) * pos;//local = PreNut * Ecl2Equ * Pos
 
                 outvalue += planetsNames[i] + " ";
-                if (apparanet == true)
+                if (apparent == true)
                 {
                     // phi is converted from radians to degrees, then divided by 15 to give hours.
                     outvalue += (new AlnoVio.Angle((57.29577951308232d * vPlanVec.GetElement(AlnoVio.pol_index.phi)) / 15.0d, AlnoVio.AngleFormat.DMMSSs) + " ");
                     outvalue += (new AlnoVio.Angle(57.29577951308232d * vPlanVec.GetElement(AlnoVio.pol_index.theta), AlnoVio.AngleFormat.DMMSSs) + " ");
-                    outvalue += String.Format("{0:F4}", diskadd);
+                    outvalue += String.Format("{0:F4}", geoDistance);
                     // dist is filled only in this branch, so in non-apparent mode Distance holds
                     // eleven zeros.
-                    dist[i] = diskadd;
+                    dist[i] = geoDistance;
                     solarSystemPlanetsPos[i] = vPlanVec;
                 }
                 else

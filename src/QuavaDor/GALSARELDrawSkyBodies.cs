@@ -493,12 +493,12 @@ namespace QuavaDor
 
                     if (alpha < ViewAngle)
                     {
-                        Vector2 StarHorizontalCoordinates = new Vector2((float)RA_Dec_stars.GetElement(pol_index.phi), 
+                        Vector2 StarEquatorialCoordinates = new Vector2((float)RA_Dec_stars.GetElement(pol_index.phi), 
                                                                         (float)RA_Dec_stars.GetElement(pol_index.theta));
-                        Vector2 StarHorizontalCoordinatesOnPhone = QuavaDorGrid.ConvertFromPolarIntoPhone(StarHorizontalCoordinates, out stars_drawing_coordinates,
+                        Vector2 StarHorizontalCoordinates = QuavaDorGrid.ConvertFromPolarIntoPhone(StarEquatorialCoordinates, out stars_drawing_coordinates,
                             Azimuth0, Height0, Latitude, Longitude, T_GMST, F, Xcenter, Ycenter, CosHeight0, SinHeight0, mat);
 
-                        CheckChoosenObject(stars_drawing_coordinates, RA_Dec_stars, StarHorizontalCoordinatesOnPhone, p, cur_star, false);
+                        CheckChoosenObject(stars_drawing_coordinates, RA_Dec_stars, StarHorizontalCoordinates, p, cur_star, false);
                         DrawableStar AddStar = new DrawableStar();
                         AddStar.Coordinates = stars_drawing_coordinates;
                         AddStar.StarClass = AddConstellation.Stars[cur_star].SpecClass;
@@ -663,16 +663,16 @@ namespace QuavaDor
                 double alpha = Math.Acos(Vec3D.Dot(current_coordinates, e0));
             if (Math.Abs(alpha) < Math.Abs(ViewAngle))
             {
-                Vector2 Hor,CurPlanetOnPhone;
-                Vector2 includeCurPlanetOnPhone = new Vector2((float)current_coordinates.GetElement(pol_index.phi), (float)current_coordinates.GetElement(pol_index.theta));
-                CurPlanetOnPhone = QuavaDorGrid.ConvertFromPolarIntoPhone(includeCurPlanetOnPhone, out Hor,
+                Vector2 CurPlanetOnPhone,CurPlanetHorizontal;
+                Vector2 CurPlanetEquatorial = new Vector2((float)current_coordinates.GetElement(pol_index.phi), (float)current_coordinates.GetElement(pol_index.theta));
+                CurPlanetHorizontal = QuavaDorGrid.ConvertFromPolarIntoPhone(CurPlanetEquatorial, out CurPlanetOnPhone,
                     Azimuth0, Height0, Latitude, Longitude, T_GMST, F, Xcenter, Ycenter, CosHeight0, SinHeight0, mat);
                     // translation to screen
                 DrawablePlanetsSunAndMoon AddThis = new DrawablePlanetsSunAndMoon();
-                AddThis.Coordinates = Hor;
+                AddThis.Coordinates = CurPlanetOnPhone;
                 AddThis.Name = PlanetsAndSunName[p];
                 DrawablePlanetsSunAndMoonList.Add(AddThis);
-                CheckChoosenObject(Hor, current_coordinates, CurPlanetOnPhone, 0, p, true);
+                CheckChoosenObject(CurPlanetOnPhone, current_coordinates, CurPlanetHorizontal, 0, p, true);
             }
             }//end forOfPlanets
 
@@ -682,16 +682,16 @@ namespace QuavaDor
             double alpha_moon = Math.Acos(Vec3D.Dot(moon_current_coordinates, e0));
             if (Math.Abs(alpha_moon) < Math.Abs(ViewAngle))
             {
-                Vector2 Hor;
-                Vector2 includeMoonOnPhone = new Vector2((float)moon_current_coordinates.GetElement(pol_index.phi), (float)moon_current_coordinates.GetElement(pol_index.theta));
-               Vector2 MoonOnPhone = QuavaDorGrid.ConvertFromPolarIntoPhone(includeMoonOnPhone, out Hor,
+                Vector2 MoonOnPhone;
+                Vector2 MoonEquatorial = new Vector2((float)moon_current_coordinates.GetElement(pol_index.phi), (float)moon_current_coordinates.GetElement(pol_index.theta));
+               Vector2 MoonHorizontal = QuavaDorGrid.ConvertFromPolarIntoPhone(MoonEquatorial, out MoonOnPhone,
                    Azimuth0, Height0, Latitude, Longitude, T_GMST, F, Xcenter, Ycenter, CosHeight0, SinHeight0, mat);
                 // translation to screen
                 DrawablePlanetsSunAndMoon Moon = new DrawablePlanetsSunAndMoon();
-                Moon.Coordinates = Hor;
+                Moon.Coordinates = MoonOnPhone;
                 Moon.Name = "Moon";
                 DrawablePlanetsSunAndMoonList.Add(Moon);
-                CheckChoosenObject(Hor, moon_current_coordinates, MoonOnPhone, 0, 12, true);
+                CheckChoosenObject(MoonOnPhone, moon_current_coordinates, MoonHorizontal, 0, 12, true);
                 
             }//end if for Moon
             CheckIfSearchIsFinished(true);

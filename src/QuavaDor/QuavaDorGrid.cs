@@ -190,16 +190,16 @@ namespace QuavaDor
             startInternal = new Vector2();
             endInternal = new Vector2();
             // Вычисляем вспомогательные координаты 
-            double StartX, StartY, StartRA, StartDec, EndRA, EndDec, EndX, EndY;
+            double StartX, StartY, StartAz, StartH, EndAz, EndH, EndX, EndY;
             // Полярные координаты координаты в координаты горизонтальные
-            AlnoVio.Time.GetHandAzFromEqu(T, Latitude, Longitude, startPolar.X, startPolar.Y, out StartRA, out StartDec);
-            AlnoVio.Time.GetHandAzFromEqu(T, Latitude, Longitude, endPolar.X, endPolar.Y, out EndRA, out EndDec);
+            AlnoVio.Time.GetHandAzFromEqu(T, Latitude, Longitude, startPolar.X, startPolar.Y, out StartAz, out StartH);
+            AlnoVio.Time.GetHandAzFromEqu(T, Latitude, Longitude, endPolar.X, endPolar.Y, out EndAz, out EndH);
             // Переводим в карту
-            AlnoVio.Spheric.EquStd(Azimuth0, Height0, StartRA, StartDec, out StartX, out StartY);
+            AlnoVio.Spheric.EquStd(Azimuth0, Height0, StartAz, StartH, out StartX, out StartY);
             startInternal.X = -(float)(StartX * F);
             startInternal.Y = -(float)(StartY * F);
             // Переводим в карту
-            AlnoVio.Spheric.EquStd(Azimuth0, Height0, EndRA, EndDec, out EndX, out EndY);
+            AlnoVio.Spheric.EquStd(Azimuth0, Height0, EndAz, EndH, out EndX, out EndY);
             endInternal.X = -(float)(EndX * F);
             endInternal.Y = -(float)(EndY * F);
         }
@@ -287,9 +287,9 @@ namespace QuavaDor
             startInternal = new Vector2();
             
             // Вычисляем вспомогательные координаты 
-            double StartX, StartY, StartRA, StartDec;
-            AlnoVio.Time.GetHandAzFromEqu(T, Latitude, Longitude, startPolar.X, startPolar.Y, out StartRA, out StartDec);
-            AlnoVio.Spheric.EquStd(Azimuth0, Height0, StartRA, StartDec, out StartX, out StartY);
+            double StartX, StartY, StartAz, StartH;
+            AlnoVio.Time.GetHandAzFromEqu(T, Latitude, Longitude, startPolar.X, startPolar.Y, out StartAz, out StartH);
+            AlnoVio.Spheric.EquStd(Azimuth0, Height0, StartAz, StartH, out StartX, out StartY);
             startInternal.X = -(float)(StartX * F);
             startInternal.Y = -(float)(StartY * F);
         }
@@ -574,9 +574,9 @@ namespace QuavaDor
             if (intp.intersectionError != IntErr.INT_OK)
             {
                 // Определим принадлежит ли данная параллель фронтальной полусфере?
-                Vec3D ttte = new Vec3D(new Polar(0, Dec));
-                ttte /= Vec3D.Norm(ttte);
-                if (Math.Acos(Vec3D.Dot(e0, ttte)) <= ViewAngle)
+                Vec3D parallelPoint = new Vec3D(new Polar(0, Dec));
+                parallelPoint /= Vec3D.Norm(parallelPoint);
+                if (Math.Acos(Vec3D.Dot(e0, parallelPoint)) <= ViewAngle)
                 {
                     start_RA = 0.0f;
                     end_RA = (float)Math.PI * 2.0f;
@@ -587,9 +587,9 @@ namespace QuavaDor
             }
             else
             {
-                Vec3D ttt = new Vec3D(new Polar((intp.RA1 + intp.RA2) / 2, Dec));
-                ttt /= Vec3D.Norm(ttt);
-                if (Math.Acos(Vec3D.Dot(e0, ttt)) <= ViewAngle)
+                Vec3D middlePoint = new Vec3D(new Polar((intp.RA1 + intp.RA2) / 2, Dec));
+                middlePoint /= Vec3D.Norm(middlePoint);
+                if (Math.Acos(Vec3D.Dot(e0, middlePoint)) <= ViewAngle)
                 {
                     start_RA = intp.RA1;
                     end_RA = intp.RA2;
@@ -641,9 +641,9 @@ namespace QuavaDor
             stepAngle = ((EndDec - StartDec) / LineStep);
             for (int i = 0; i < LineStep; i++)
             {
-                float RAInternal = i * stepAngle + StartDec;
-                Vector2 startVector = new Vector2(RA, RAInternal);
-                Vector2 endVector = new Vector2(RA, RAInternal + stepAngle);
+                float DecInternal = i * stepAngle + StartDec;
+                Vector2 startVector = new Vector2(RA, DecInternal);
+                Vector2 endVector = new Vector2(RA, DecInternal + stepAngle);
                 Vector2 startScreenVector, endScreenVector;
                 ConvertFromPolarIntoPhone(startVector, endVector,
                     out startScreenVector, out endScreenVector,
@@ -653,10 +653,10 @@ namespace QuavaDor
                 if ((startScreenVector.X >= 0 && startScreenVector.X <= Xmax) || (startScreenVector.Y >= 0 && startScreenVector.Y <= Ymax)
                     || (endScreenVector.X >= 0 && endScreenVector.X <= Xmax) || (endScreenVector.Y >= 0 && endScreenVector.Y <= Ymax))
                 {
-                    DrawableLines von = new DrawableLines();
-                    von.start = startScreenVector;
-                    von.end = endScreenVector;
-                    DrawableLinesMeridiansList.Add(von);
+                    DrawableLines line = new DrawableLines();
+                    line.start = startScreenVector;
+                    line.end = endScreenVector;
+                    DrawableLinesMeridiansList.Add(line);
 
                     // Рассчитываем координаты надписей по оси Х
                     if (((startScreenVector.Y <= 0) && (endScreenVector.Y > 0)) || ((startScreenVector.Y > 0) && (endScreenVector.Y <= 0)))
@@ -687,11 +687,11 @@ namespace QuavaDor
                 if ((startScreenVector.X >= 0 && startScreenVector.X <= Xmax) || (startScreenVector.Y >= 0 && startScreenVector.Y <= Ymax)
                     || (endScreenVector.X >= 0 && endScreenVector.X <= Xmax) || (endScreenVector.Y >= 0 && endScreenVector.Y <= Ymax))
                 {
-                    DrawableLines von = new DrawableLines();
-                    von.start = startScreenVector;
-                    von.end = endScreenVector;
+                    DrawableLines line = new DrawableLines();
+                    line.start = startScreenVector;
+                    line.end = endScreenVector;
                     
-                    DrawableLinesParallelList.Add(von);
+                    DrawableLinesParallelList.Add(line);
 
                 }
             }
